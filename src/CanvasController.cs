@@ -5,6 +5,7 @@
  * preference. The coin label is reloaded from the saved "coins" count.
  */
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 public class CanvasController : MonoBehaviour {
 
@@ -39,6 +40,7 @@ public class CanvasController : MonoBehaviour {
 
 	void Start () 
     {
+        Social.localUser.Authenticate(ProcessAuthentiation);
 	}
 
     void ProcessAuthentiation( bool success)
@@ -135,7 +137,8 @@ public class CanvasController : MonoBehaviour {
     
     public void ShowLeaderboard()
     {
-        
+        Social.ReportScore(PlayerPrefs.GetInt("highScore"), leaderboard, success => { });
+        Social.ShowLeaderboardUI();
     }
 
     public void GoToPlayStore()
@@ -154,6 +157,7 @@ public class CanvasController : MonoBehaviour {
 
     public void ShowAd(string zone = "rewardedVideo")
     {
+        Advertisement.Show(zone);
     }
 
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using System;
 
@@ -126,7 +127,7 @@ public class PlayerController : MonoBehaviour
         {
             if (!this.HasBeen)
             {
-
+                Advertisement.Show(zone);
                 this.HasBeen = true;
             }
             else

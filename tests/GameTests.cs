@@ -377,6 +377,30 @@ public class GameTests
     }
 
     [Fact]
+    public void TheLeaderboardShowsTheSavedHighScore()
+    {
+        PlayerPrefs.SetInt("highScore", 12);
+        Assert.Contains("Leaderboard YOUR_LEADERBOARD_ID: 12", Output("click CanvasController.ShowLeaderboard"));
+    }
+
+    [Fact]
+    public void TheAdButtonShowsThatZonesAd()
+    {
+        Assert.Contains("Advertisement: video", Output("click CanvasController.ShowAd video"));
+    }
+
+    [Fact]
+    public void ThePlayersAdShowsOnEveryOtherLuckyDraw()
+    {
+        UnityEngine.Random.InitState(3);
+        int lucky = Enumerable.Range(0, 40).Count(i => UnityEngine.Random.Range(0, 20) < 3);
+        UnityEngine.Random.InitState(3);
+        string output = Output(Enumerable.Repeat("click PlayerController.ShowAd", 40).ToArray());
+        Assert.True(lucky > 2);
+        Assert.Equal((lucky + 1) / 2, output.Split("Advertisement: video").Length - 1);
+    }
+
+    [Fact]
     public void TheBackgroundFadesToAParsedColour()
     {
         var colours = new[] { "#1B4F72", "#7D3C98", "#117A65", "#B03A2E" }.Select(html =>
