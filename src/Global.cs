@@ -71,9 +71,11 @@ public static class Global
     public static List<Transform> magnetized = new List<Transform>();
 
     public static GameObject pu_smallObs, pu_asteroids, pu_magnet;
-    public static void Add(this int[] array, int num)
+    public static int[] Add(this int[] array, int num)
     {
-        array[array.Length] = num;
+        System.Array.Resize(ref array, array.Length + 1);
+        array[array.Length - 1] = num;
+        return array;
     }
 
     public static GameObject whiteBlock, blackBlock;

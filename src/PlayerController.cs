@@ -174,7 +174,7 @@ public class PlayerController : MonoBehaviour
 
         Global.speedY = 4;
 
-        StopCoroutine("gamePlan");
+        evs.StopCoroutine("gamePlan");
 
         bulletAmount = 0;
 
@@ -205,7 +205,7 @@ public class PlayerController : MonoBehaviour
         oldSpeed = Global.speedY;
         Global.speedY = 1f;
 
-        for (int i = 0; i <= bulletAmount; i++)
+        while (bulletAmount > 0)
         {
             flasher.Play("BulletFlash");
             Destroy(Instantiate(bullet, transform.position, Quaternion.identity), 4);
@@ -276,7 +276,7 @@ public class PlayerController : MonoBehaviour
         }
         else if (col.CompareTag("Finish"))
         {
-            StartCoroutine(evs.gamePlan());
+            evs.StartCoroutine("gamePlan");
         }
 
         if (!col.CompareTag("pu_bullet"))
@@ -324,7 +324,7 @@ public class PlayerController : MonoBehaviour
 
             // MAGNET
 
-            for (int i = 0; i < Global.magnetized.Count; i++)
+            for (int i = Global.magnetized.Count - 1; i >= 0; i--)
             {
                 if (Global.magnetized[i])
                 {
@@ -340,6 +340,8 @@ public class PlayerController : MonoBehaviour
                         Global.magnetized.RemoveAt(i);
                     }
                 }
+                else
+                    Global.magnetized.RemoveAt(i);
             }
         }
     }

@@ -103,6 +103,10 @@ public class GameTests
         GameObject.FindGameObjectsWithTag("Finish")[0].transform.position = PlayerAt + new Vector3(0, 1);
         Play("wait 0.5");
         Assert.True(Spawned > 0);
+        // Death stops this spawning, so a quick replay runs one plan, not two.
+        Place(Global.blackBlock, 0, 0);
+        Play("wait 0.02", "click CanvasController.Replay", "wait 1.5");
+        Assert.InRange(Spawned, 1, 10); // one plan spawns about 7 in that time, two about 14
     }
 
     [Fact]
@@ -210,7 +214,8 @@ public class GameTests
         Play("wait 0.5");
         Assert.Equal("Neutral", black.tag);
         Assert.Contains(black, Global.boxesToKill);
-        Play("wait 1");
+        Play("wait 1.5");
+        Assert.Equal(9, GameObject.FindGameObjectsWithTag("pu_bullet").Length); // ten fired, one spent
         Assert.Equal(3.7f, Global.speedY, 3);
         Play("wait 4");
         Assert.Empty(GameObject.FindGameObjectsWithTag("pu_bullet"));
